@@ -1,0 +1,12 @@
+namespace UnityStandardAssets.ImageEffects
+{
+    /// <summary>
+    /// Auto, On or Off choice for HDR bloom.
+    /// </summary>
+    public enum HDRBloomMode
+    {
+        Auto,
+        On,
+        Off,
+    }
+}
