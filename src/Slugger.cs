@@ -28,7 +28,7 @@ public class Slugger : MonoBehaviour
     {
         // Stats are read once from the parent spot's tier at start.
         tM = transform.parent.GetComponent<TourSpotManager>();
-        if (tM.TierLevel == TourSpotManager.Tier.Tier1)
+        if (tM.TierLevel == TourSpotManager.Tier.FirstTier)
         {
             this.damage = tM.ThisTurret.m_Tier1.Damage;
             this.slow = tM.ThisTurret.m_Tier1.Slow;
@@ -55,7 +55,7 @@ public class Slugger : MonoBehaviour
         {
             // All three tiers do the same thing: enable the first child's Animation while the spot
             // is active.
-            if (tM.TierLevel == TourSpotManager.Tier.Tier1)
+            if (tM.TierLevel == TourSpotManager.Tier.FirstTier)
             {
                 gameObject.transform.GetChild(0).gameObject.GetComponent<Animation>().enabled = true;
             }
@@ -90,7 +90,7 @@ public class Slugger : MonoBehaviour
         }
         else
         {
-            if (tM.TierLevel == TourSpotManager.Tier.Tier1)
+            if (tM.TierLevel == TourSpotManager.Tier.FirstTier)
             {
                 gameObject.transform.GetChild(0).gameObject.GetComponent<Animation>().enabled = false;
             }

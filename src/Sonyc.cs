@@ -25,7 +25,7 @@ public class Sonyc : MonoBehaviour
         // Requires the parent to carry a TourSpotManager; stats are read once here, so a tier
         // change later is not picked up.
         tM = transform.parent.GetComponent<TourSpotManager>();
-        if (tM.TierLevel == TourSpotManager.Tier.Tier1)
+        if (tM.TierLevel == TourSpotManager.Tier.FirstTier)
         {
             this.damage = tM.ThisTurret.m_Tier1.Damage;
             this.fireRate = tM.ThisTurret.m_Tier1.Speed;

@@ -29,7 +29,7 @@ public class VoltAge : MonoBehaviour
     void Start()
     {
         tM = transform.parent.GetComponent<TourSpotManager>();
-        if (tM.TierLevel == TourSpotManager.Tier.Tier1)
+        if (tM.TierLevel == TourSpotManager.Tier.FirstTier)
         {
             this.damage = tM.ThisTurret.m_Tier1.Damage;
             this.numberOfTarget = tM.ThisTurret.m_Tier1.NumberOfTarget;
