@@ -197,7 +197,7 @@ public static class Scenes
         wm.CountDownTimer = Effect(UI("CountDown"), 3f);
         wm.CountDownTimer.AddComponent<Text>().text = "3.. 2.. 1..";
         var spawn = Obj("Spawn", null, -40, 0, 0);
-        var middle = Obj("Waypoint", null, 0, 0, 0);
+        var middle = Obj("Waypoint", null, 0, 0, -2);
         var exitPoint = Obj("ExitPoint", null, 40, 0, 0);
         var prisoner = PrisonerPrefab();
         wm.m_Waves = new WaveManager.Wave[3];
@@ -245,7 +245,7 @@ public static class Scenes
 
         var exit = Obj("Exit", null, 40, 0, 0);
         var timer = exit.AddComponent<TimerManager>();
-        timer.Timer = scene == "Level6" ? 60f : 300f;
+        timer.Timer = scene == "Level6" ? 100f : 300f;
         exit.AddComponent<BoxCollider>().size = new Vector3(3, 3, 3);
         Sounds(exit, true, new AudioClip("Escape", 1f));
         var loss = UI("TimeLoss");

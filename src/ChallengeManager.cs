@@ -205,8 +205,8 @@ public class ChallengeManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// TempChecker is a field that is never reset, so its count carries over between challenges and
-    /// entries. Duplicate entries in m_TurretsToBuild each count when that type is present.
+    /// TempChecker counts each challenge from zero. Duplicate entries in m_TurretsToBuild each count
+    /// when that type is present.
     /// </summary>
     void HaveTheseTurrets()
     {
@@ -214,6 +214,7 @@ public class ChallengeManager : MonoBehaviour {
         {
             if (m_Challenges[a].m_Variantes == Variante.HaveTheseTurrets)
             {
+                TempChecker = 0;
                 if (m_Challenges[a].m_TurretsToBuild.Length > 0)
                 {
                     for (int i = 0; i < m_Challenges[a].m_TurretsToBuild.Length; i++)

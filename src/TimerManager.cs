@@ -70,16 +70,16 @@ public class TimerManager : MonoBehaviour
         {
             Timer -= Time.deltaTime;
         }
-        string minutes = Mathf.Floor(Timer / 60).ToString("00");
-        // The seconds part is a float formatted with rounding, so 59.6 shows as "60".
-        string secondes = (Timer % 60).ToString("00");
-        timerTxt.text = minutes + " : " + secondes;
         // GameOver is called on every frame once the timer reaches zero.
         if (Timer <= 0)
         {
             Timer = 0;
             end.GameOver();
         }
+        string minutes = Mathf.Floor(Timer / 60).ToString("00");
+        // The seconds part is a float formatted with rounding, so 59.6 shows as "60".
+        string secondes = (Timer % 60).ToString("00");
+        timerTxt.text = minutes + " : " + secondes;
     }
 
     public void ActivateTimer()

@@ -141,8 +141,7 @@ public class WaveManager : MonoBehaviour
                 // For example, 75.4 seconds shows as "01 : 15".
                 string seconds = (waveCountdown % 60).ToString("00");
                 gM.TimerText.text = minutes + " : " + seconds;
-                // startCountDown is set to 0 in Start, so this divides by zero; Unity clamps
-                // fillAmount to 0–1.
+                // startCountDown holds the delay this countdown started from.
                 gM.Clock.fillAmount = waveCountdown / startCountDown;
 
                 if (currentScene == "Tuto1")
@@ -177,8 +176,10 @@ public class WaveManager : MonoBehaviour
     void WaveCompleted()
     {
         state = SpawnState.Counting;
-        // The delay comes from the wave just finished, read before nextWave is advanced.
+        // The delay comes from the wave just finished, read before nextWave is advanced, and is
+        // kept as the full clock.
         waveCountdown = m_Waves[nextWave].delay;
+        startCountDown = waveCountdown;
 
         if(currentScene == "Level2")
         {
@@ -197,17 +198,15 @@ public class WaveManager : MonoBehaviour
                     tm.EtapeCurent = 13;
         }
 
-        // On the last wave the game stops and that wave's score is added; otherwise the score of
-        // the next wave, not the finished one, is added.
+        // The finished wave's score is added; on the last wave the game stops.
+        gM.Score += m_Waves[nextWave].WaveScoreAmount;
         if (nextWave + 1 > m_Waves.Length - 1)
         {
             state = SpawnState.Stopping;
-            gM.Score += m_Waves[nextWave].WaveScoreAmount;
         }
         else
         {
             nextWave++;
-            gM.Score += m_Waves[nextWave].WaveScoreAmount;
             StartCoroutine(ApparitionAudience());
         }
     }

@@ -12,16 +12,26 @@ namespace UnityEngine
         public Vector3 center;
         public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 
-        internal Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
+        /// <summary>World centre and extents (half sizes, or the radius in x), set by Place.</summary>
+        [NonSerialized] internal Vector3 c, h;
+
+        internal void Place()
+        {
+            c = transform.TransformPoint(center);
+            var s = transform.lossyScale;
+            h = Extents(new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+        }
+
+        internal abstract Vector3 Extents(Vector3 scale);
         internal abstract Vector3 Closest(Vector3 p);
         internal abstract bool Raycast(Ray ray, out float t);
 
+        /// <summary>Both placed first.</summary>
         internal bool Overlaps(Collider other)
         {
-            var sphere = other as SphereCollider;
-            if (sphere == null) return Within(other.Closest(WorldCenter), 0f) || other.Within(Closest(other.WorldCenter), 0f);
-            var c = sphere.WorldCenter;
-            return Within(c, sphere.WorldRadius);
+            if (other is SphereCollider) return Within(other.c, other.h.x);
+            if (this is SphereCollider) return other.Within(c, h.x);
+            return Within(other.Closest(c), 0f);
         }
 
         /// <summary>Whether p lies within r of this collider.</summary>
@@ -32,24 +42,15 @@ namespace UnityEngine
     {
         public Vector3 size = Vector3.one;
 
-        Vector3 Half
-        {
-            get
-            {
-                var s = transform.lossyScale;
-                return Vector3.Scale(size / 2, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
-            }
-        }
+        internal override Vector3 Extents(Vector3 scale) { return Vector3.Scale(size / 2, scale); }
 
         internal override Vector3 Closest(Vector3 p)
         {
-            Vector3 c = WorldCenter, h = Half;
             return new Vector3(Math.Clamp(p.x, c.x - h.x, c.x + h.x), Math.Clamp(p.y, c.y - h.y, c.y + h.y), Math.Clamp(p.z, c.z - h.z, c.z + h.z));
         }
 
         internal override bool Raycast(Ray ray, out float t)
         {
-            Vector3 c = WorldCenter, h = Half;
             float near = 0f, far = float.PositiveInfinity;
             float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };
             float[] lo = { c.x - h.x, c.y - h.y, c.z - h.z }, hi = { c.x + h.x, c.y + h.y, c.z + h.z };
@@ -75,26 +76,22 @@ namespace UnityEngine
     {
         public float radius = 0.5f;
 
-        internal float WorldRadius
+        internal override Vector3 Extents(Vector3 scale)
         {
-            get
-            {
-                var s = transform.lossyScale;
-                return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            }
+            float r = radius * Math.Max(scale.x, Math.Max(scale.y, scale.z));
+            return new Vector3(r, r, r);
         }
 
         internal override Vector3 Closest(Vector3 p)
         {
-            Vector3 c = WorldCenter, d = p - c;
-            float r = WorldRadius;
-            return d.sqrMagnitude <= r * r ? p : c + d.normalized * r;
+            var d = p - c;
+            return d.sqrMagnitude <= h.x * h.x ? p : c + d.normalized * h.x;
         }
 
         internal override bool Raycast(Ray ray, out float t)
         {
-            var oc = ray.origin - WorldCenter;
-            float r = WorldRadius, b = Vector3.Dot(oc, ray.direction), disc = b * b - (oc.sqrMagnitude - r * r);
+            var oc = ray.origin - c;
+            float b = Vector3.Dot(oc, ray.direction), disc = b * b - (oc.sqrMagnitude - h.x * h.x);
             t = 0f;
             if (disc < 0) return false;
             float s = (float)Math.Sqrt(disc);

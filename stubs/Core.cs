@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine (not Unity's code): time, input, logging, the application,
 // the camera, rays and the attributes the scripts carry.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -61,9 +62,14 @@ namespace UnityEngine
         /// <summary>The nearest enabled collider on an active object along the ray, skipping layer 2.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
+            return Raycast(Engine.Colliders(), ray, out hitInfo, maxDistance);
+        }
+
+        internal static bool Raycast(List<Collider> colliders, Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
             hitInfo = default(RaycastHit);
             float best = maxDistance;
-            foreach (var c in Engine.Colliders())
+            foreach (var c in colliders)
             {
                 if (c.gameObject.layer == 2) continue;
                 float t;

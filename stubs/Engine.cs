@@ -119,14 +119,14 @@ namespace UnityEngine
                     mb.started = true;
                     Send(mb, "Start");
                 }
-            Triggers();
-            Mouse();
+            var colliders = Colliders();
+            Triggers(colliders);
+            Mouse(colliders);
             foreach (var mb in behaviours.ToList())
                 if (!mb.destroyed && mb.started && mb.enabled && mb.owner.activeInHierarchy) Send(mb, "Update");
-            foreach (var g in objects.ToList())
-                if (!g.destroyed && g.activeInHierarchy)
-                    foreach (var c in g.components)
-                        if (c is NavMeshAgent a && a.enabled) a.Move(Time.deltaTime);
+            foreach (var g in Live())
+                foreach (var c in g.components)
+                    if (c is NavMeshAgent a && a.enabled) a.Move(Time.deltaTime);
             Routines();
             EndOfFrame();
             ClearInput();
@@ -167,17 +167,24 @@ namespace UnityEngine
                 if (t.owner.activeInHierarchy) AwakeOwn(t.owner);
         }
 
-        internal static IEnumerable<GameObject> Live()
+        internal static IEnumerable<GameObject> Live(string tag = null)
         {
             foreach (var g in objects)
-                if (!g.destroyed && g.activeInHierarchy) yield return g;
+                if (!g.destroyed && (tag == null || g.tag == tag) && g.activeInHierarchy) yield return g;
         }
 
-        internal static IEnumerable<Collider> Colliders()
+        /// <summary>The enabled colliders on active objects, placed in the world.</summary>
+        internal static List<Collider> Colliders()
         {
+            var found = new List<Collider>();
             foreach (var g in Live())
                 foreach (var c in g.components)
-                    if (c is Collider col && col.enabled && !col.destroyed) yield return col;
+                    if (c is Collider col && col.enabled && !col.destroyed)
+                    {
+                        col.Place();
+                        found.Add(col);
+                    }
+            return found;
         }
 
         /// <summary>Finds an active object by name, or by a path of names (a leading / for a root).</summary>
@@ -227,8 +234,9 @@ namespace UnityEngine
 
         static void SendAll(GameObject g, string message, params object[] args)
         {
-            foreach (var c in g.components.ToList())
-                if (c is MonoBehaviour mb && mb.awoken) Send(mb, message, args);
+            var components = g.components;
+            for (int i = 0; i < components.Count; i++)
+                if (components[i] is MonoBehaviour mb && mb.awoken) Send(mb, message, args);
         }
 
         static void Awake(MonoBehaviour mb)
@@ -459,9 +467,8 @@ namespace UnityEngine
 
         /// <summary>Each pair of overlapping colliders sends OnTriggerEnter on its first frame,
         /// OnTriggerStay on the later ones and OnTriggerExit when they part, to both objects.</summary>
-        static void Triggers()
+        static void Triggers(List<Collider> cols)
         {
-            var cols = Colliders().ToList();
             var next = new Dictionary<(int, int), (Collider, Collider)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
@@ -488,11 +495,11 @@ namespace UnityEngine
 
         /// <summary>The nearest collider under the mouse gets OnMouseOver each frame; the one it
         /// left gets OnMouseExit.</summary>
-        static void Mouse()
+        static void Mouse(List<Collider> colliders)
         {
             var cam = Camera.main;
             RaycastHit hit = default(RaycastHit);
-            if (cam != null) Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity);
+            if (cam != null) Physics.Raycast(colliders, cam.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity);
             var target = hit.collider == null ? null : hit.collider.owner;
             if (!ReferenceEquals(hovered, target))
             {

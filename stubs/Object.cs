@@ -100,16 +100,12 @@ namespace UnityEngine
         public static GameObject Find(string name) { return Engine.Find(name); }
         public static GameObject FindGameObjectWithTag(string tag)
         {
-            foreach (var g in Engine.Live())
-                if (g.tag == tag) return g;
+            foreach (var g in Engine.Live(tag)) return g;
             return null;
         }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            var found = new List<GameObject>();
-            foreach (var g in Engine.Live())
-                if (g.tag == tag) found.Add(g);
-            return found.ToArray();
+            return new List<GameObject>(Engine.Live(tag)).ToArray();
         }
     }
 

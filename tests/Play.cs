@@ -31,6 +31,35 @@ public class Play
         return this;
     }
 
+    /// <summary>Waits in steps of 0.1 s until the condition holds; fails after the given seconds.</summary>
+    public Play Until(System.Func<bool> condition, float seconds)
+    {
+        for (float t = 0; !condition(); t += 0.1f)
+        {
+            Assert.True(t < seconds, "still waiting after " + seconds + " s");
+            Do("wait 0.1");
+        }
+        return this;
+    }
+
+    /// <summary>Waits until show prints the text.</summary>
+    public Play UntilShown(string text, float seconds)
+    {
+        return Until(() => Screen().Contains(text), seconds);
+    }
+
+    /// <summary>Builds a turret on an empty spot with its selector, as a player does.</summary>
+    public Play Build(string spot, string turret)
+    {
+        return Do("mouse " + spot, "click", "ui " + turret + "Button", "ui CentreButton");
+    }
+
+    /// <summary>Selects a unit with its number key and sends it to a spot's work station.</summary>
+    public Play Man(int unit, string spot)
+    {
+        return Do("key Alpha" + unit, "mouse " + spot + "/WorkStation", "click");
+    }
+
     /// <summary>What show prints now.</summary>
     public string Screen()
     {
