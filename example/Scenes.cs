@@ -266,7 +266,7 @@ public static class Scenes
         float[][,] stats =
         {
             new float[,] { { 100, 10, 0.5f, 8, 0, 0, 1, 0 }, { 150, 15, 0.5f, 9, 0, 0, 1, 0 }, { 200, 20, 0.4f, 10, 0, 0, 2, 0 } },
-            new float[,] { { 150, 30, 2, 10, 3, 0, 1, 0 }, { 200, 40, 1.8f, 11, 3.5f, 0, 1, 0 }, { 250, 50, 1.5f, 12, 4, 0, 1, 0 } },
+            new float[,] { { 150, 30, 2, 10, 5, 0, 1, 0 }, { 200, 40, 1.8f, 11, 5.5f, 0, 1, 0 }, { 250, 50, 1.5f, 12, 6, 0, 1, 0 } },
             new float[,] { { 120, 5, 5, 8, 8, 0, 0, 0 }, { 170, 8, 5, 9, 9, 0, 0, 0 }, { 220, 12, 6, 10, 10, 0, 0, 0 } },
             new float[,] { { 130, 20, 1, 8, 0, 0, 3, 50 }, { 181, 25, 0.9f, 9, 0, 0, 3, 50 }, { 230, 30, 0.8f, 10, 0, 0, 4, 60 } },
             new float[,] { { 110, 5, 1, 7, 7, 5, 0, 0 }, { 160, 8, 1, 8, 8, 4, 0, 0 }, { 210, 10, 1, 9, 9, 3, 0, 0 } },
@@ -340,7 +340,7 @@ public static class Scenes
                 var vs = shot.AddComponent<VoltShot>();
                 vs.VoltShotPrefab = shot;
                 vs.targets = new List<GameObject>();
-                shot.AddComponent<SphereCollider>().radius = 3f;
+                shot.AddComponent<SphereCollider>().radius = 5f;
                 volt.VoltShotPrefab = Engine.Prefab(shot);
                 break;
             default:

@@ -31,13 +31,14 @@ public class Play
         return this;
     }
 
-    /// <summary>Waits in steps of 0.1 s until the condition holds; fails after the given seconds.</summary>
-    public Play Until(System.Func<bool> condition, float seconds)
+    /// <summary>Waits in steps (0.1 s unless given) until the condition holds; fails after the
+    /// given seconds.</summary>
+    public Play Until(System.Func<bool> condition, float seconds, float step = 0.1f)
     {
-        for (float t = 0; !condition(); t += 0.1f)
+        for (float t = 0; !condition(); t += step)
         {
             Assert.True(t < seconds, "still waiting after " + seconds + " s");
-            Do("wait 0.1");
+            Do("wait " + step);
         }
         return this;
     }
