@@ -400,9 +400,10 @@ public static class Scenes
         spot.Selector = (RectTransform)selector.transform;
         spot.DefaultSelector = Obj("DefaultSelector", selector);
         for (int i = 0; i < 5; i++) Btn(Turrets[i] + "Button", spot.DefaultSelector, spot, "ButtonClickTurret", i);
+        spot.DefaultSelector.transform.GetChild(0).GetComponent<Image>().color = new Color32(255, 0, 0, 255);
         spot.ActiveSelector = Obj("ActiveSelector", selector);
         Btn("SellButton", spot.ActiveSelector, spot, "ButtonClickDestroyTurret");
-        Btn("UpgradeButton", spot.ActiveSelector, spot, "ButtonClickUpgrade");
+        Btn("UpgradeButton", spot.ActiveSelector, spot, "ButtonClickUpgrade").GetComponent<Image>().color = new Color32(3, 138, 253, 255);
         spot.CentreButton = Btn("CentreButton", selector, spot, "ButtonClickDeploy");
         On(spot.CentreButton.onClick, spot, "ButtonClickConfirm");
         Label("CentreLabel", spot.CentreButton.gameObject, "");
@@ -466,8 +467,8 @@ public static class Scenes
         string[] steps =
         {
             "Hold the left button over the empty tower spot.", "Choose the MichelineGun.", "Click the centre button to build it.",
-            "Press 1 and click the work station beside the turret.", "The cash machine fills when prisoners fall.",
-            "Send your guard to the cash machine.", "Open the turret's selector again.", "Click the upgrade button.",
+            "Press 1 and click the work station beside the turret.", "Fallen prisoners fill the cash machine: press 1 and click it.",
+            "Your guard empties the machine into your funds.", "Open the turret's selector again.", "Click the upgrade button.",
             "Click the centre button to confirm.", "Send a guard back to the turret.", "Right click to let your guard go.",
         };
         for (int i = 0; i < steps.Length; i++) typeof(TutorielManager).GetField("step" + (i + 1) + "Text").SetValue(tuto, steps[i]);
