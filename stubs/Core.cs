@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         static float scale = 1f;
         public static float deltaTime { get; internal set; }
-        public static float time { get { return (float)Engine.now; } }
         public static float timeScale { get { return scale; } set { scale = value; } }
     }
 
@@ -30,7 +29,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Return = 13, Escape = 27, Space = 32,
+        None = 0, Escape = 27, Space = 32,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
     }
 
@@ -54,7 +53,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -76,7 +74,7 @@ namespace UnityEngine
                 if (c.Raycast(ray, out t) && t <= best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * t, distance = t };
+                    hitInfo = new RaycastHit { collider = c, point = ray.origin + ray.direction * t };
                 }
             }
             return hitInfo.collider != null;
