@@ -51,7 +51,7 @@ public class Host
                 break;
             case "ui":
             case "release":
-                var button = Engine.Objects.Where(g => Named(g, arg) && Visible(g)).Select(g => g.GetComponent<Button>()).FirstOrDefault(b => b != null);
+                var button = Engine.Objects.Where(g => Engine.Named(g, arg) && Visible(g)).Select(g => g.GetComponent<Button>()).FirstOrDefault(b => b != null);
                 if (button == null) { output.WriteLine("No active button " + arg); return; }
                 if (button.interactable) Engine.Call(words[0] == "ui" ? button.onClick : button.onRelease);
                 break;
@@ -89,18 +89,6 @@ public class Host
         {
             var canvas = t.GetComponent<Canvas>();
             if (canvas != null && !canvas.enabled) return false;
-        }
-        return true;
-    }
-
-    /// <summary>The object's name, or a path of names ending at it.</summary>
-    static bool Named(GameObject g, string path)
-    {
-        var t = g.transform;
-        foreach (var part in path.Split('/').Reverse())
-        {
-            if (t == null || t.name != part) return false;
-            t = t.parent;
         }
         return true;
     }

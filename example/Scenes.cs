@@ -148,8 +148,9 @@ public static class Scenes
         var um = gc.AddComponent<UnitManager>();
         var cm = gc.AddComponent<ChallengeManager>();
         var end = gc.AddComponent<End>();
-        Sounds(gc, false, new AudioClip("LevelIntro", 2f), new AudioClip("LevelLoop", 30f)).playSoundInOrder = true;
-        gc.GetComponent<AddSound>().loop = true;
+        var music = Sounds(gc, false, new AudioClip("LevelIntro", 2f), new AudioClip("LevelLoop", 30f));
+        music.playSoundInOrder = true;
+        music.loop = true;
         wm.enabled = false;
         gm.StartTimer = 20f;
         tm.StartMoney = 500;

@@ -187,18 +187,18 @@ namespace UnityEngine
             return found;
         }
 
-        /// <summary>Finds an active object by name, or by a path of names (a leading / for a root).</summary>
-        internal static GameObject Find(string name)
+        /// <summary>Finds an active object by name, or by a path of names.</summary>
+        internal static GameObject Find(string name) { return Live().FirstOrDefault(g => Named(g, name)); }
+
+        /// <summary>Whether the object has this name, or ends this path of names (a leading / for a
+        /// root).</summary>
+        public static bool Named(GameObject g, string path)
         {
-            var parts = name.Trim('/').Split('/');
-            foreach (var g in Live())
-            {
-                var t = g.transform;
-                int i = parts.Length - 1;
-                for (; i >= 0 && t != null && t.name == parts[i]; i--) t = t.parentT;
-                if (i < 0 && (!name.StartsWith("/") || t == null)) return g;
-            }
-            return null;
+            var parts = path.Trim('/').Split('/');
+            var t = g.transform;
+            int i = parts.Length - 1;
+            for (; i >= 0 && t != null && t.name == parts[i]; i--) t = t.parentT;
+            return i < 0 && (!path.StartsWith("/") || t == null);
         }
 
         internal static MethodInfo Method(Type type, string name, int argc)
