@@ -218,13 +218,12 @@ namespace UnityEngine
 
         /// <summary>Calls a script's method; an exception is printed with the script's name and the
         /// frame goes on.</summary>
-        static object Send(Object target, MethodInfo m, object[] args)
+        static void Send(Object target, MethodInfo m, object[] args)
         {
-            if (m == null || target.destroyed) return null;
-            try { return m.Invoke(target, args); }
+            if (m == null || target.destroyed) return;
+            try { m.Invoke(target, args); }
             catch (TargetInvocationException e) { Report(e.InnerException, target, m.Name); }
             catch (ArgumentException e) { Report(e, target, m.Name); }
-            return null;
         }
 
         static void Report(Exception e, Object target, string where)
