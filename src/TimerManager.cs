@@ -77,8 +77,7 @@ public class TimerManager : MonoBehaviour
             end.GameOver();
         }
         string minutes = Mathf.Floor(Timer / 60).ToString("00");
-        // The seconds part is a float formatted with rounding, so 59.6 shows as "60".
-        string secondes = (Timer % 60).ToString("00");
+        string secondes = Mathf.Floor(Timer % 60).ToString("00");
         timerTxt.text = minutes + " : " + secondes;
     }
 

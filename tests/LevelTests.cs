@@ -94,8 +94,10 @@ public class LevelTests
     [Fact]
     public void EscapesCostTimeAndTheTimerEndsTheGameAtZero()
     {
-        var p = Play.Level("Level6").Do("wait 1");
+        var p = Play.Level("Level6").Do("wait 0.02");
         Assert.Contains("Timer: 01 : 39", p.Screen());
+        p.Do("wait 1");
+        Assert.Contains("Timer: 01 : 38", p.Screen());
         p.Do("ui WaveButton").UntilShown("TimeLossText: - 10 s", 30);
         Assert.InRange(TimerManager.Instance.Timer, 60f, 100f - 10f - 20f);
         Assert.Equal(0, Game.Score);
