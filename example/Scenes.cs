@@ -229,7 +229,7 @@ public static class Scenes
         machine.CashFill = cashFill;
         machine.MaxMoney = 100;
         machine.MoneyPerXSecond = 10;
-        machine.XSecondForMoney = 2f;
+        machine.XSecondForMoney = 5f;
         machine.SecondToGrab = 1;
         var post = Obj("CashWorkStation", null, 0, 0, -20);
         post.AddComponent<CashWorkStation>().CashMachine = machine;

@@ -26,6 +26,7 @@ public class CashMachine : MonoBehaviour
     public bool unitOnHisWay;
     float timer;
     bool oneTime;
+    bool isGrabbing;
 
     [Header("Money")]
     public Image CashFill;
@@ -64,8 +65,12 @@ public class CashMachine : MonoBehaviour
 
     private void Update()
     {
-        // A new Grabbing run is started every frame. Each run waits SecondToGrab before paying.
-        StartCoroutine(Grabbing());
+        // One Grabbing run at a time: each waits SecondToGrab before paying, and the next starts
+        // once it ends.
+        if (!isGrabbing)
+        {
+            StartCoroutine(Grabbing());
+        }
 
         //FILL
         float FMoney = moneyInside;
@@ -141,6 +146,7 @@ public class CashMachine : MonoBehaviour
     {
         if (isActive)
         {
+            isGrabbing = true;
             yield return new WaitForSeconds(SecondToGrab);
             // Pays MoneyPerXSecond when enough is inside, otherwise half of it using integer
             // division. Example with MoneyPerXSecond 10 and 4 inside: +5 is shown and paid, and
@@ -172,6 +178,7 @@ public class CashMachine : MonoBehaviour
                     oneTime = true;
                 }
             }
+            isGrabbing = false;
         }
     }
 }

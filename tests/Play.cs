@@ -44,9 +44,9 @@ public class Play
     }
 
     /// <summary>Waits until show prints the text.</summary>
-    public Play UntilShown(string text, float seconds)
+    public Play UntilShown(string text, float seconds, float step = 0.1f)
     {
-        return Until(() => Screen().Contains(text), seconds);
+        return Until(() => Screen().Contains(text), seconds, step);
     }
 
     /// <summary>Builds a turret on an empty spot with its selector, as a player does.</summary>

@@ -71,7 +71,7 @@ public class TutorialTests
         Assert.True(Tuto.cashMachine.activeSelf && Tuto.cashMachineWorkStation.activeSelf);
         Assert.Contains("TutoText3: " + Tuto.step5Text, p.Screen());
         p.Do("key Alpha1", "mouse CashMachine", "click").Until(() => Step == 7, 10);
-        p.UntilShown("TutoText5: " + Tuto.step11Text, 10);
+        p.UntilShown("TutoText5: " + Tuto.step11Text, 40);
         p.Do("click right", "wait 0.02");
         Assert.Equal(8, Step);
         Assert.Contains("TutoText1: " + Tuto.step7Text, p.Screen());

@@ -60,25 +60,31 @@ public class UnitTests
     [Fact]
     public void TheCashMachineFillsAndAManInItsWorkStationEmptiesItIntoTheFunds()
     {
-        var p = Play.Level("Level4").Do("wait 2.04");
+        var p = Play.Level("Level4").Do("wait 5.04");
         var cash = Play.Get<CashMachine>("CashMachine");
         var turrets = Play.Get<TurretManager>("GameController");
         Assert.Equal(10, cash.moneyInside);
         Assert.Contains("CashFill: fill 0.10", p.Screen());
         cash.moneyInside = 95;
-        p.Do("wait 2");
+        p.Do("wait 5");
         Assert.Equal(100, cash.moneyInside);
         Assert.Contains("CashMachine sounds: CashFull", p.Screen());
 
         p.Do("key Alpha1", "mouse CashMachine", "click");
         Assert.True(cash.unitOnHisWay);
-        p.Until(() => cash.isActive, 5).UntilShown("GainingText: + 10$", 2);
+        p.Until(() => cash.isActive, 5).UntilShown("GainingText: + 10$", 2, 0.02f);
         Assert.Contains("CashParticle: working", p.Screen());
-        p.Until(() => cash.moneyInside == 0, 5).Do("wait 2");
-        Assert.InRange(turrets.money, 600, 620);
+        // One payout a second after its text, then one every SecondToGrab + 1 seconds.
+        p.Do("wait 1");
+        Assert.Equal(510, turrets.money);
+        p.Do("wait 2.02");
+        Assert.Equal(520, turrets.money);
+        p.Until(() => cash.moneyInside == 0, 60).Do("wait 2");
 
         cash.moneyInside = 4;
-        p.UntilShown("GainingText: + 5$", 2).Until(() => cash.moneyInside == 0, 2);
+        int funds = turrets.money;
+        p.UntilShown("GainingText: + 5$", 3).Until(() => cash.moneyInside == 0, 2);
+        Assert.Equal(funds + 5, turrets.money);
 
         p.Do("key Alpha2", "mouse CashMachine", "click", "wait 0.2", "click right", "wait 0.02");
         var body = Body("Unit2").transform.position;
