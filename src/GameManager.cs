@@ -69,7 +69,7 @@ public class GameManager : MonoBehaviour {
 
         // Example: StartTimer 75.4 shows "01 : 15".
         float minute = Mathf.Floor(StartTimer/60);
-        float seconde = StartTimer%60;
+        float seconde = Mathf.Floor(StartTimer%60);
 
         TimerText.text = minute.ToString("00") + " : " + seconde.ToString("00");
 

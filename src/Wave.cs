@@ -139,7 +139,7 @@ public class WaveManager : MonoBehaviour
                 gM.TimerTitle.text = "Next Wave In: ";
                 string minutes = Mathf.Floor(waveCountdown / 60).ToString("00");
                 // For example, 75.4 seconds shows as "01 : 15".
-                string seconds = (waveCountdown % 60).ToString("00");
+                string seconds = Mathf.Floor(waveCountdown % 60).ToString("00");
                 gM.TimerText.text = minutes + " : " + seconds;
                 // startCountDown holds the delay this countdown started from.
                 gM.Clock.fillAmount = waveCountdown / startCountDown;

@@ -26,13 +26,13 @@ public class LevelTests
         p.Until(() => Waves.nextWave == 1, 30);
         var screen = p.Screen();
         Assert.Contains("WaveTitle: Next Wave In: ", screen);
-        Assert.Contains("WaveTimer: 00 : 10", screen);
+        Assert.Contains("WaveTimer: 00 : 09", screen);
         Assert.Contains("Audience: The crowd cheers!", screen);
         p.Do("wait 2.5");
         Assert.DoesNotContain("Audience", p.Screen());
         Assert.Contains("WaveClock: fill 0.7", p.Screen());
         p.Do("ui WaveButton", "wait 1", "ui WaveButton");
-        Assert.Contains("WaveTimer: 00 : 02", p.Screen());
+        Assert.Contains("WaveTimer: 00 : 01", p.Screen());
 
         p.Until(() => Waves.nextWave == 2, 40).UntilShown("VictoryTitle: Victory!", 60);
         Assert.Empty(GameObject.FindGameObjectsWithTag("TourSpot"));
