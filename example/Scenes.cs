@@ -346,7 +346,7 @@ public static class Scenes
                 break;
             default:
                 var slugger = root.AddComponent<Slugger>();
-                root.AddComponent<BoxCollider>();
+                root.AddComponent<BoxCollider>().size = new Vector3(16, 4, 16);
                 Obj("SlugBody", root).AddComponent<Animation>();
                 var slug = Obj("Slug");
                 slug.layer = 2;

@@ -115,7 +115,7 @@ public class BombaSkrat : MonoBehaviour
     private GameObject ChooseTarget()
     {
         // Walks backwards so RemoveAt does not shift entries that have not been visited yet.
-        for (int i = prisonersAffected.Count - 1; i > 0; i--)
+        for (int i = prisonersAffected.Count - 1; i >= 0; i--)
         {
             GameObject target = prisonersAffected[i];
             if (target == null)
@@ -159,7 +159,7 @@ public class BombaSkrat : MonoBehaviour
         }
         else
         {
-            if (prisonersAffected[0] == null)
+            if (prisonersAffected.Count > 0 && prisonersAffected[0] == null)
             {
                 prisonersAffected.Remove(prisonersAffected[0]);
             }

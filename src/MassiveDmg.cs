@@ -52,6 +52,11 @@ public class MassiveDmg : MonoBehaviour
                 oneTime = true;
             }
         }
+        else if (!oneTime)
+        {
+            // The target is gone before the shell reached it.
+            Destroy(gameObject);
+        }
     }
 
     private void OnTriggerStay(Collider other)

@@ -73,7 +73,13 @@ public class MichelineGun : MonoBehaviour
                 if (targets[i].GetComponent<PrisonerManager>().HP <= 0)
                 {
                     targets.Remove(targets[i]);
+                    i--;
                 }
+            }
+            // With no living target left there is nothing to aim at or shoot.
+            if (targets.Count == 0)
+            {
+                return;
             }
 
             delay += Time.deltaTime;

@@ -34,7 +34,11 @@ public class SlugAtk : MonoBehaviour
     {
         if (other.tag == "Prisoner")
         {
-            target.Add(other.gameObject);
+            // The list may be the turret's, which can already hold this prisoner.
+            if (!target.Contains(other.gameObject))
+            {
+                target.Add(other.gameObject);
+            }
             // Damage and slow are applied only on entering, not per frame.
             for (int i = 0; i < target.Count; i++)
             {

@@ -31,9 +31,11 @@ public class TurretTests
         Assert.Same(first.transform, bullet.GetComponent<MichelineBullet>().target);
         p.Until(() => bullet == null, 1);
 
+        Assert.Single(gun.targets);
         first.HP = 0;
         p.Do("wait 0.02");
         Assert.DoesNotContain(first.gameObject, gun.targets);
+        Assert.DoesNotContain("Exception", p.Log);
     }
 
     [Fact]
@@ -66,6 +68,26 @@ public class TurretTests
         var hit = aimed.ToArray();
         p.Until(() => shell == null, 2).Do("wait 0.5");
         Assert.Equal(new[] { 20, 20, 20 }, Hp(hit));
+
+        p.Until(() => GameObject.Find("Shell(Clone)") != null, 3);
+        shell = GameObject.Find("Shell(Clone)").GetComponent<MassiveDmg>();
+        Object.Destroy(shell.target.gameObject);
+        p.Do("wait 0.04");
+        Assert.True(shell == null);
+    }
+
+    [Fact]
+    public void BombaSkratTurnsToTheLastLivingPrisonerWhenTheFirstListedIsGone()
+    {
+        var p = Manned("BombaSkrat");
+        var bomba = Play.Get<BombaSkrat>("Spot2/BombaSkrat(Clone)");
+        p.Until(() => bomba.prisonersAffected.Count == 2, 15, 0.02f);
+        var living = bomba.prisonersAffected[1].transform;
+        Object.Destroy(bomba.prisonersAffected[0]);
+        p.Do("wait 0.1");
+        var to = living.position - bomba.Rotator.transform.position;
+        to.y = 0;
+        Assert.True(Vector3.Distance(to.normalized, bomba.Rotator.transform.rotation * Vector3.forward) < 0.01f);
     }
 
     [Fact]
