@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class HaloMove : MonoBehaviour {
 
-    private float Radius;
-    private float Speed;
+    public float Radius;
+    public float Speed;
 
     // Use this for initialization
     void Start () {
@@ -12,8 +12,7 @@ public class HaloMove : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Speed and Radius are private with no assignment, so both stay 0 unless set some other
-        // way.
+        // Speed and Radius are set on the halo in the scene.
         transform.localScale += new Vector3(Speed/10, 0, Speed/10);
 
         float tempX = transform.localScale.x;

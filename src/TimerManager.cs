@@ -40,6 +40,8 @@ public class TimerManager : MonoBehaviour
 
     void Update()
     {
+        // DeactivateTimer stops the countdown until ActivateTimer.
+        float elapsed = timerStoped ? 0f : Time.deltaTime;
         // In the first tutorial the clock runs only at steps 5 and 12, or always if no tutorial
         // manager exists; step 0 is moved to 1 on the first frame.
         if (currentScene == "Tuto1")
@@ -57,18 +59,18 @@ public class TimerManager : MonoBehaviour
             {
                 if(refTuto.EtapeCurent == 5 || refTuto.EtapeCurent == 12)
                 {
-                    Timer -= Time.deltaTime;
+                    Timer -= elapsed;
                 }
             }
             if(refTuto == null)
             {
-                Timer -= Time.deltaTime;
+                Timer -= elapsed;
             }
 
         }
         else
         {
-            Timer -= Time.deltaTime;
+            Timer -= elapsed;
         }
         // GameOver is called on every frame once the timer reaches zero.
         if (Timer <= 0)

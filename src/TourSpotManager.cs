@@ -233,6 +233,10 @@ public class TourSpotManager : MonoBehaviour
         hasHalo = false;
         // Leaving the spot closes all menus and drops any pending turret choice.
         SelectorCleanUp();
+        if (!hasTurret)
+        {
+            ThisTurret = null;
+        }
 
     }
 

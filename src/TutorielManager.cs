@@ -346,11 +346,13 @@ public class TutorielManager : MonoBehaviour
                     OnEtape10Actived();
                     break;
                 case 11:
-                    // If the turret spot is already active, step 11 is skipped and the manager
-                    // moves straight on to step 12.
+                    // If the turret spot is already active, step 11 is passed through and the
+                    // manager moves straight on to step 12.
                     if(turretTuto.GetComponent<TourSpotManager>().isActive == true)
                     {
                         etapeCurrent = 12;
+                        OnEtape10Deactived();
+                        OnEtape11Actived();
                         OnEtape11Deactived();
                         OnEtape12Actived();
                     }

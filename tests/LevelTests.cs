@@ -98,6 +98,10 @@ public class LevelTests
         Assert.Contains("Timer: 01 : 39", p.Screen());
         p.Do("wait 1");
         Assert.Contains("Timer: 01 : 38", p.Screen());
+        TimerManager.Instance.DeactivateTimer();
+        p.Do("wait 1");
+        Assert.Contains("Timer: 01 : 38", p.Screen());
+        TimerManager.Instance.ActivateTimer();
         p.Do("ui WaveButton").UntilShown("TimeLossText: - 10 s", 30);
         Assert.InRange(TimerManager.Instance.Timer, 60f, 100f - 10f - 20f);
         Assert.Equal(0, Game.Score);

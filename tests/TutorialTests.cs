@@ -117,6 +117,7 @@ public class TutorialTests
         p.Do("mouse Spot1", "click", "ui UpgradeButton", "ui CentreButton");
         Assert.Equal(12, Step);
         Assert.True(Tuto.buttonSkip.activeSelf);
+        Assert.Equal(new[] { Color.white }, Blinks(p, Tuto.middleButton));
     }
 
     [Fact]
