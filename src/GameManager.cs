@@ -55,8 +55,8 @@ public class GameManager : MonoBehaviour {
         FastForwardButton = GameObject.Find("FastForwardButton").GetComponent<Button>();
         FastForwardButton.gameObject.SetActive (false);
 
-        // The pause menu instance exists only in builds; in the editor pM stays null, so the paths
-        // that use it are skipped there.
+        // The pause menu instance exists only in builds; in the editor pM stays null, so Update's
+        // audio pause is skipped there and the Next button works in builds only.
         if (!Application.isEditor)
         {
             pauseMenu = GameObject.Find("PauseMenu(Clone)");
