@@ -159,10 +159,6 @@ public class BombaSkrat : MonoBehaviour
         }
         else
         {
-            if (prisonersAffected.Count > 0 && prisonersAffected[0] == null)
-            {
-                prisonersAffected.Remove(prisonersAffected[0]);
-            }
             return null;
         }
     }
