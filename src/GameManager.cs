@@ -55,8 +55,8 @@ public class GameManager : MonoBehaviour {
         FastForwardButton = GameObject.Find("FastForwardButton").GetComponent<Button>();
         FastForwardButton.gameObject.SetActive (false);
 
-        // The pause menu instance exists only in builds; in the editor pM stays null, so Update's
-        // audio pause is skipped there and the Next button works in builds only.
+        // The pause menu instance exists only in builds; in the editor pM stays null, so the paths
+        // that use it are skipped there.
         if (!Application.isEditor)
         {
             pauseMenu = GameObject.Find("PauseMenu(Clone)");
@@ -145,8 +145,8 @@ public class GameManager : MonoBehaviour {
 
     public void MenuButtonNext()
     {
-        // Loads the next scene in levelOrder, or the main menu after the last one.
-        if (pM.levelCount + 1 < pM.levelOrder.Count)
+        // Loads the next scene in levelOrder, or the main menu after the last one or in the editor.
+        if (pM != null && pM.levelCount + 1 < pM.levelOrder.Count)
         {
             pM.levelCount++;
             SceneManager.LoadScene(pM.levelOrder[pM.levelCount]);
