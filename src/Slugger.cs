@@ -71,7 +71,7 @@ public class Slugger : MonoBehaviour
             {
                 // Created once per activation; the sound at index 0 plays only when that slug is
                 // spawned.
-                go = Instantiate(slug, transform.position, new Quaternion(45, 0, 0, 0));
+                go = Instantiate(slug, transform.position, Quaternion.Euler(45, 0, 0));
                 AddSound a = GetComponent<AddSound>();
                 a.PlaySound(0);
                 this.oneTime = true;

@@ -54,7 +54,7 @@ public class Sonyc : MonoBehaviour
             {
                 // Spawned only on the first active frame; oneTime is reset when the spot goes
                 // inactive, so reactivation spawns a fresh pulse.
-                go = Instantiate(pulse, transform.position, new Quaternion(45, 0, 0, 0));
+                go = Instantiate(pulse, transform.position, Quaternion.Euler(45, 0, 0));
                 this.oneTime = true;
             }
 

@@ -110,11 +110,11 @@ public class TourSpotManager : MonoBehaviour
     {
         if (transform.rotation.y > 0)
         {
-            Selector.rotation = Quaternion.Euler(75, Mathf.RoundToInt(-transform.rotation.y + 1), 0);
+            Selector.rotation = Quaternion.Euler(75, Mathf.RoundToInt(-transform.eulerAngles.y + 1), 0);
         }
         if (transform.rotation.y < 0)
         {
-            Selector.rotation = Quaternion.Euler(75, Mathf.RoundToInt(-transform.rotation.y - 1), 0);
+            Selector.rotation = Quaternion.Euler(75, Mathf.RoundToInt(-transform.eulerAngles.y - 1), 0);
         }
         if (uM.selectedUnit == null)
         {

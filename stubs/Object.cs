@@ -176,6 +176,20 @@ namespace UnityEngine
             set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
 
+        /// <summary>Degrees in 0..360, the inverse of Quaternion.Euler (Z, then X, then Y).</summary>
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                Quaternion q = rotation;
+                double x = Math.Asin(Math.Max(-1.0, Math.Min(1.0, 2.0 * (q.w * q.x - q.y * q.z))));
+                double y = Math.Atan2(2.0 * (q.x * q.z + q.w * q.y), 1.0 - 2.0 * (q.x * q.x + q.y * q.y));
+                double z = Math.Atan2(2.0 * (q.x * q.y + q.w * q.z), 1.0 - 2.0 * (q.x * q.x + q.z * q.z));
+                Func<double, float> deg = r => (float)((r * 180.0 / Math.PI + 360.0) % 360.0);
+                return new Vector3(deg(x), deg(y), deg(z));
+            }
+        }
+
         public Transform parent
         {
             get { return parentT; }
