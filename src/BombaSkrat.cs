@@ -172,7 +172,7 @@ public class BombaSkrat : MonoBehaviour
         GameObject target = ChooseTarget();
         if (target != null)
         {
-            GameObject bulletGO = Instantiate(bullet, bulletSpawn.position, bulletSpawn.rotation) as GameObject;
+            GameObject bulletGO = Instantiate(bullet, bulletSpawn.position, bulletSpawn.rotation);
             AddSound sound = GetComponent<AddSound>();
             sound.PlaySound(0);
             bulletGO.GetComponent<MassiveDmg>().dmg = damage;

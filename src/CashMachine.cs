@@ -54,7 +54,7 @@ public class CashMachine : MonoBehaviour
         // compile error.
         InvokeRepeating("MoneySecond", XSecondForMoney, XSecondForMoney);
         //currentScene
-        currentScene = currentScene = SceneManager.GetActiveScene().name;
+        currentScene = SceneManager.GetActiveScene().name;
 
         // Must match the tutorial scene's name exactly.
         if (currentScene == "Tuto1")

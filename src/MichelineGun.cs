@@ -64,7 +64,7 @@ public class MichelineGun : MonoBehaviour
             // entries.
             if (targets.Contains(null))
             {
-                targets.RemoveAll(targets => targets == null);
+                targets.RemoveAll(target => target == null);
             }
 
             for (int i = 0; i < targets.Count; i++)
@@ -132,7 +132,7 @@ public class MichelineGun : MonoBehaviour
             {
                 // The bullet's forward axis is world up, with its up vector turned toward the
                 // target.
-                GameObject bulletGO = Instantiate(BulletPrefab, BulletSpawn[0].position, Quaternion.LookRotation(Vector3.up, targets[0].transform.position - transform.position)) as GameObject;
+                GameObject bulletGO = Instantiate(BulletPrefab, BulletSpawn[0].position, Quaternion.LookRotation(Vector3.up, targets[0].transform.position - transform.position));
                 bulletGO.GetComponent<MichelineBullet>().target = targets[0].transform;
                 AddSound sound = GetComponent<AddSound>();
                 sound.PlaySound(0);
@@ -150,7 +150,7 @@ public class MichelineGun : MonoBehaviour
             //Attack one guard
             if (targets[0] != null)
             {
-                GameObject bullet1 = Instantiate(BulletPrefab, BulletSpawn[0].position, Quaternion.LookRotation(Vector3.up, targets[0].transform.position - transform.position)) as GameObject;
+                GameObject bullet1 = Instantiate(BulletPrefab, BulletSpawn[0].position, Quaternion.LookRotation(Vector3.up, targets[0].transform.position - transform.position));
                 bullet1.GetComponent<MichelineBullet>().target = targets[0].transform;
                 AddSound sound = GetComponent<AddSound>();
                 sound.PlaySound(0);
@@ -165,7 +165,7 @@ public class MichelineGun : MonoBehaviour
             if (targets.Count > 1 && targets[1] != null)
             {
                 // Uses BulletSpawn[1], so two-target tiers need at least two spawn points.
-                GameObject bullet2 = Instantiate(BulletPrefab, BulletSpawn[1].position, Quaternion.LookRotation(Vector3.up, targets[1].transform.position - transform.position)) as GameObject;
+                GameObject bullet2 = Instantiate(BulletPrefab, BulletSpawn[1].position, Quaternion.LookRotation(Vector3.up, targets[1].transform.position - transform.position));
                 bullet2.GetComponent<MichelineBullet>().target = targets[1].transform;
                 AddSound sound = GetComponent<AddSound>();
                 sound.PlaySound(0);

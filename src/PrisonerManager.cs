@@ -94,8 +94,8 @@ public class PrisonerManager : MonoBehaviour
 
     void HPSystem()
     {
-        float fillValue = (float) HP;
-        float maxValue = (float) MaxHP;
+        float fillValue = HP;
+        float maxValue = MaxHP;
         // Ratio from 0 to 1 at full health; a MaxHP of zero gives a division by zero here.
         float s = fillValue / maxValue;
         // Two-segment colour ramp: s = 0.75 gives halfway between midHP and fullHP, s = 0.25

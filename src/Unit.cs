@@ -40,7 +40,7 @@ public class Unit : MonoBehaviour
         // assigning Alpha keys in Awake, before this Start runs.
         txtNumber.text = "#" + ((int)keycode - 48);
 
-        currentScene = currentScene = SceneManager.GetActiveScene().name;
+        currentScene = SceneManager.GetActiveScene().name;
     }
 
     void Update()
