@@ -174,9 +174,7 @@ public class GameManager : MonoBehaviour {
 
         if (Score < 10)
         {
-            var a_score = score[0];
-
-            ScoreTxt[5].text = a_score.ToString();
+            ScoreTxt[5].text = score[0].ToString();
             ScoreTxt[4].text = "0";
             ScoreTxt[3].text = "0";
             ScoreTxt[2].text = "0";
@@ -186,11 +184,8 @@ public class GameManager : MonoBehaviour {
 
         if (Score > 9 && Score < 100)
         {
-            var b_score = score[1];
-            var c_score = score[0];
-
-            ScoreTxt[5].text = b_score.ToString();
-            ScoreTxt[4].text = c_score.ToString();
+            ScoreTxt[5].text = score[1].ToString();
+            ScoreTxt[4].text = score[0].ToString();
             ScoreTxt[3].text = "0";
             ScoreTxt[2].text = "0";
             ScoreTxt[1].text = "0";
@@ -199,13 +194,9 @@ public class GameManager : MonoBehaviour {
 
         if (Score > 99 && Score < 1000)
         {
-            var d_score = score[2];
-            var e_score = score[1];
-            var f_score = score[0];
-
-            ScoreTxt[5].text = d_score.ToString();
-            ScoreTxt[4].text = e_score.ToString();
-            ScoreTxt[3].text = f_score.ToString();
+            ScoreTxt[5].text = score[2].ToString();
+            ScoreTxt[4].text = score[1].ToString();
+            ScoreTxt[3].text = score[0].ToString();
             ScoreTxt[2].text = "0";
             ScoreTxt[1].text = "0";
             ScoreTxt[0].text = "0";
@@ -213,50 +204,32 @@ public class GameManager : MonoBehaviour {
 
         if (Score > 999 && Score < 10000)
         {
-            var g_score = score[3];
-            var h_score = score[2];
-            var i_score = score[1];
-            var j_score = score[0];
-
-            ScoreTxt[5].text = g_score.ToString();
-            ScoreTxt[4].text = h_score.ToString();
-            ScoreTxt[3].text = i_score.ToString();
-            ScoreTxt[2].text = j_score.ToString();
+            ScoreTxt[5].text = score[3].ToString();
+            ScoreTxt[4].text = score[2].ToString();
+            ScoreTxt[3].text = score[1].ToString();
+            ScoreTxt[2].text = score[0].ToString();
             ScoreTxt[1].text = "0";
             ScoreTxt[0].text = "0";
         }
 
         if (Score > 9999 && Score < 100000)
         {
-            var k_score = score[4];
-            var l_score = score[3];
-            var m_score = score[2];
-            var n_score = score[1];
-            var o_score = score[0];
-
-            ScoreTxt[5].text = k_score.ToString();
-            ScoreTxt[4].text = l_score.ToString();
-            ScoreTxt[3].text = m_score.ToString();
-            ScoreTxt[2].text = n_score.ToString();
-            ScoreTxt[1].text = o_score.ToString();
+            ScoreTxt[5].text = score[4].ToString();
+            ScoreTxt[4].text = score[3].ToString();
+            ScoreTxt[3].text = score[2].ToString();
+            ScoreTxt[2].text = score[1].ToString();
+            ScoreTxt[1].text = score[0].ToString();
             ScoreTxt[0].text = "0";
         }
 
         if (Score > 99999 && Score < 1000000)
         {
-            var p_score = score[5];
-            var q_score = score[4];
-            var r_score = score[3];
-            var s_score = score[2];
-            var t_score = score[1];
-            var u_score = score[0];
-
-            ScoreTxt[5].text = p_score.ToString();
-            ScoreTxt[4].text = q_score.ToString();
-            ScoreTxt[3].text = r_score.ToString();
-            ScoreTxt[2].text = s_score.ToString();
-            ScoreTxt[1].text = t_score.ToString();
-            ScoreTxt[0].text = u_score.ToString();
+            ScoreTxt[5].text = score[5].ToString();
+            ScoreTxt[4].text = score[4].ToString();
+            ScoreTxt[3].text = score[3].ToString();
+            ScoreTxt[2].text = score[2].ToString();
+            ScoreTxt[1].text = score[1].ToString();
+            ScoreTxt[0].text = score[0].ToString();
         }
     }
 
