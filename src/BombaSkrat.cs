@@ -130,17 +130,17 @@ public class BombaSkrat : MonoBehaviour
         if (prisonersAffected.Count > 1)
         {
             float minValue = 9999999f;
-            GameObject chosenGuards = null;
+            GameObject chosenPrisoner = null;
 
-            foreach (var caseGuards in prisonersAffected)
+            foreach (var casePrisoner in prisonersAffected)
             {
                 float currentDis = 0;
                 int nbOfCalcul = 0;
                 foreach (var caseTarget in prisonersAffected)
                 {
-                    if (caseTarget != null && caseGuards != null && caseGuards != caseTarget)
+                    if (caseTarget != null && casePrisoner != null && casePrisoner != caseTarget)
                     {
-                        currentDis += Vector3.Distance(caseTarget.transform.position, caseGuards.transform.position);
+                        currentDis += Vector3.Distance(caseTarget.transform.position, casePrisoner.transform.position);
                         nbOfCalcul++;
                     }
                 }
@@ -148,10 +148,10 @@ public class BombaSkrat : MonoBehaviour
                 if (currentDis < minValue)
                 {
                     minValue = currentDis;
-                    chosenGuards = caseGuards;
+                    chosenPrisoner = casePrisoner;
                 }
             }
-            return chosenGuards;
+            return chosenPrisoner;
         }
         else if (prisonersAffected.Count > 0)
         {

@@ -18,7 +18,7 @@ public class GameManager : MonoBehaviour {
     [HideInInspector] public Text WaveNumber;
     [HideInInspector] public Button SkipButton;
     [HideInInspector] public Button FastForwardButton;
-    GameObject CashMashine;
+    GameObject CashMachine;
     [Header("Score")]
     public Text[] ScoreTxt;
     public Animation endAnimation;
@@ -38,10 +38,10 @@ public class GameManager : MonoBehaviour {
         // Keeps the starting value as the full clock, so StartTimer must be above zero or the fill
         // divides by zero.
         StartTimerMax = StartTimer;
-        CashMashine = GameObject.Find("CashMachine");
+        CashMachine = GameObject.Find("CashMachine");
         currentScene = SceneManager.GetActiveScene().name;
 
-        if (CashMashine == null)
+        if (CashMachine == null)
 
             Debug.Log("CashMachine is not imported");
 

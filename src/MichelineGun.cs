@@ -147,7 +147,7 @@ public class MichelineGun : MonoBehaviour
         //Double attack
         if (numberOfTarget == 2)
         {
-            //Attack one guard
+            //Attack one prisoner
             if (targets[0] != null)
             {
                 GameObject bullet1 = Instantiate(BulletPrefab, BulletSpawn[0].position, Quaternion.LookRotation(Vector3.up, targets[0].transform.position - transform.position));
@@ -161,7 +161,7 @@ public class MichelineGun : MonoBehaviour
                 targets.Remove(targets[0]);
             }
 
-            //Attack a second guard
+            //Attack a second prisoner
             if (targets.Count > 1 && targets[1] != null)
             {
                 // Uses BulletSpawn[1], so two-target tiers need at least two spawn points.

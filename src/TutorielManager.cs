@@ -92,8 +92,8 @@ public class TutorielManager : MonoBehaviour
     /// Resting colours restored when the flashing stops: red for the michelin button, blue for the
     /// upgrade button; the middle button rests on white.
     /// </summary>
-    Color32 newColorMicheline = new Color32(255, 0, 0, 255);
-    Color32 someColorUpgrade = new Color32(3, 138, 253, 255);
+    Color32 restColorMicheline = new Color32(255, 0, 0, 255);
+    Color32 restColorUpgrade = new Color32(3, 138, 253, 255);
 
     bool cash_isActived;
     public GameObject tutoBox5;
@@ -255,7 +255,7 @@ public class TutorielManager : MonoBehaviour
         }
         else
         {
-            michelinButton.GetComponent<Image>().color = newColorMicheline;
+            michelinButton.GetComponent<Image>().color = restColorMicheline;
         }
 
         michelinOn = newState;
@@ -285,7 +285,7 @@ public class TutorielManager : MonoBehaviour
         }
         else
         {
-            upgradeButton.GetComponent<Image>().color = someColorUpgrade;
+            upgradeButton.GetComponent<Image>().color = restColorUpgrade;
         }
 
         upgradeOn = newState;
@@ -430,7 +430,7 @@ public class TutorielManager : MonoBehaviour
     /// </summary>
     void OnEtape2Deactived()
     {
-        michelinButton.GetComponent<Image>().color = newColorMicheline;
+        michelinButton.GetComponent<Image>().color = restColorMicheline;
 
         highMichelin_Actived = false;
     }
@@ -560,7 +560,7 @@ public class TutorielManager : MonoBehaviour
     {
         tutoBox1.SetActive(true);
 
-        upgradeButton.GetComponent<Image>().color = someColorUpgrade;
+        upgradeButton.GetComponent<Image>().color = restColorUpgrade;
 
         highUpgrade_Actived = false;
 
