@@ -36,9 +36,9 @@ public class Unit : MonoBehaviour
             txtName.text = UnitNames[Random.Range(0, UnitNames.Length)];
         }
 
-        // Digit key codes start at 48, so Alpha1 (49) shows as "#1"; this relies on UnitManager
-        // assigning Alpha keys in Awake, before this Start runs.
-        txtNumber.text = "#" + ((int)keycode - 48);
+        // Counted from Alpha0, so Alpha1 shows as "#1"; this relies on UnitManager assigning
+        // Alpha keys in Awake, before this Start runs.
+        txtNumber.text = "#" + ((int)keycode - (int)KeyCode.Alpha0);
 
         currentScene = SceneManager.GetActiveScene().name;
     }
