@@ -65,11 +65,11 @@ public class VoltShot : MonoBehaviour
             if (targets.Count < numberOfTarget - 1 && !targets.Contains(other.gameObject) && other.gameObject != firstTarget.gameObject)
             {
                 targets.Add(other.gameObject);
-                GameObject target = Instantiate(VoltShotPrefab, other.gameObject.transform.position, Quaternion.identity);
-                target.GetComponent<VoltShot>().firstTarget = other.gameObject;
-                target.GetComponent<VoltShot>().numberOfTarget = 0;
+                GameObject chainedShot = Instantiate(VoltShotPrefab, other.gameObject.transform.position, Quaternion.identity);
+                chainedShot.GetComponent<VoltShot>().firstTarget = other.gameObject;
+                chainedShot.GetComponent<VoltShot>().numberOfTarget = 0;
                 // Integer math: damage 30 with reduction 50 gives 15; 5 with 15 gives 75/100 = 0.
-                target.GetComponent<VoltShot>().damage = damage * damageReduction / 100;
+                chainedShot.GetComponent<VoltShot>().damage = damage * damageReduction / 100;
             }
         }
     }
